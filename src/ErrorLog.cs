@@ -10,7 +10,6 @@ using System.Linq;
 using System.Text;
 using System.Transactions;
 using System.Windows;
-//added
 using System.Diagnostics;
 using System.IO;
 using System.Data.SqlClient;
