@@ -133,7 +133,6 @@ namespace SmErrorLib
         {
             StackTrace st = new StackTrace();
             string CallStack = "";
-            StackTrace stackTrace = new StackTrace();
             StackFrame[] stackFrames = st.GetFrames();
             // The loop visits only index 2: frame 0 is this method, frame 1 its caller, and frame
             // 2 that caller's caller, written as "Type::Method,Module".
