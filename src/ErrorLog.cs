@@ -49,25 +49,25 @@ namespace SmErrorLib
         public static void CatchMessage(Exception Ex)
         {
             // The trace is split into one frame per line, innermost frame first.
-            string[] s_arrTrace = System.Text.RegularExpressions.Regex.Split(Ex.StackTrace, "\r\n");
+            string[] arrTrace = System.Text.RegularExpressions.Regex.Split(Ex.StackTrace, "\r\n");
             string strMethod = "";
             string strFile = "";
-            string nLineNo = "";
+            string strLineNo = "";
 
-            for (int i = 0; i < s_arrTrace.Length; i++)
+            for (int i = 0; i < arrTrace.Length; i++)
             {
                 // Only frames that carry source information contain ":line", so the first such
                 // frame is the innermost one with a known file and line.
-                if (s_arrTrace[i].Contains(":line"))
+                if (arrTrace[i].Contains(":line"))
                 {
-                    strMethod = s_arrTrace[i].Substring(6, s_arrTrace[i].IndexOf(" in ") - 6);
-                    strFile = s_arrTrace[i].Substring(s_arrTrace[i].IndexOf(" in ") + 4, s_arrTrace[i].IndexOf(":line ") - s_arrTrace[i].IndexOf(" in ") - 4);
-                    nLineNo = s_arrTrace[i].Substring((s_arrTrace[i].IndexOf(":line")) + 6);
+                    strMethod = arrTrace[i].Substring(6, arrTrace[i].IndexOf(" in ") - 6);
+                    strFile = arrTrace[i].Substring(arrTrace[i].IndexOf(" in ") + 4, arrTrace[i].IndexOf(":line ") - arrTrace[i].IndexOf(" in ") - 4);
+                    strLineNo = arrTrace[i].Substring((arrTrace[i].IndexOf(":line")) + 6);
                     break;
                 }
             }
 
-            string ErrorMessage = string.Format("Method : {0} \n File: {1} \n Line : {2} \n Message : {3}", strMethod, strFile, nLineNo, Ex.Message);
+            string ErrorMessage = string.Format("Method : {0} \n File: {1} \n Line : {2} \n Message : {3}", strMethod, strFile, strLineNo, Ex.Message);
 
             // No is the default button, so pressing Enter only logs the trace.
             if (MessageBox.Show(ErrorMessage, "Debug", MessageBoxButton.YesNo, MessageBoxImage.Information, MessageBoxResult.No) == MessageBoxResult.Yes)
@@ -76,15 +76,15 @@ namespace SmErrorLib
                 // development host.
                 if (Process.GetCurrentProcess().ProcessName.Contains("vshost"))
                 {
-                    string s_strExePath = Assembly.GetExecutingAssembly().Location;
+                    string strExePath = Assembly.GetExecutingAssembly().Location;
                     // Keeps the assembly's folder including its trailing backslash, so the helper
                     // executable is expected beside this assembly.
-                    s_strExePath = s_strExePath.Substring(0, s_strExePath.LastIndexOf("\\") + 1);
+                    strExePath = strExePath.Substring(0, strExePath.LastIndexOf("\\") + 1);
                     Process process = new Process();
-                    process.StartInfo.FileName = s_strExePath + "SmDebug.exe";
+                    process.StartInfo.FileName = strExePath + "SmDebug.exe";
                     // The argument is the line number from the last trace line, the outermost
                     // frame.
-                    process.StartInfo.Arguments = s_arrTrace[s_arrTrace.Length - 1].Substring((s_arrTrace[s_arrTrace.Length - 1].IndexOf(":line")) + 6);
+                    process.StartInfo.Arguments = arrTrace[arrTrace.Length - 1].Substring((arrTrace[arrTrace.Length - 1].IndexOf(":line")) + 6);
                     process.Start();
                     Debugger.Break();
                 }
